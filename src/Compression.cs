@@ -78,6 +78,12 @@ namespace RalneRex
                             cacheCounter = i;
                             index = 1;
                             find = true;
+                            if (index >= _cache_keys[i].Length)
+                            {
+                                outBin.Write((byte)0);
+                                outBin.Write((short)cacheCounter);
+                                cacheEmpty = true;
+                            }
                             break;
                         }
                         
@@ -90,8 +96,6 @@ namespace RalneRex
                 {
                     compareKey = _cache_keys[cacheCounter];
                     cmpCache[index] = b;
-                    // With a one-byte key, index already equals its length, so reading here would
-                    // run past its end.
                     if (b == compareKey[index])
                     {
                         // continue
