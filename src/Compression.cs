@@ -4,7 +4,7 @@ using System.IO;
 // ReSharper disable UnusedMember.Local
 using UnityEngine;
 using UnityEngine.Events;
-using LinqTools;
+using System.Linq;
 using Encoding = System.Text.Encoding;
 
 namespace RalneRex
