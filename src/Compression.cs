@@ -27,8 +27,7 @@ namespace RalneRex
             for (var i = 0; i < sortedKeyList.Count; i++)
             {
                 var str = sortedKeyList[i];
-                var key = Encoding.ASCII.GetBytes(str);
-                _cache_keys.Add(key);
+                _cache_keys.Add(Encoding.ASCII.GetBytes(str));
                 _cache_indexes.Add(dictionary.strings.IndexOf(str));
             }
             _cache_size = _cache_keys.Count;
@@ -164,8 +163,7 @@ namespace RalneRex
             outBin.Close();
             reader.Close();
             
-            var output = new ByteArray {data = outMem.ToArray()};
-            return output;
+            return new ByteArray {data = outMem.ToArray()};
         }
 
         public ByteArray Decompress(ByteArray data)
