@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 // ReSharper disable UnusedMember.Local
 using UnityEngine;
-using UnityEngine.Events;
 using System.Linq;
 using Encoding = System.Text.Encoding;
 

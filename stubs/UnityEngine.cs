@@ -23,7 +23,3 @@ namespace UnityEngine
         }
     }
 }
-
-namespace UnityEngine.Events
-{
-}
